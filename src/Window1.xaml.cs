@@ -153,7 +153,7 @@ namespace WiiMoteTestingApplication
                         {
                             VisiblePoint2.Visibility = Visibility.Visible;
                         } else {
-                            VisiblePoint1.Visibility = Visibility.Hidden;
+                            VisiblePoint2.Visibility = Visibility.Hidden;
                         }
                         // The midpoint is only meaningful when both sensors report a point.
                         if (Sensor1Found == true && Sensor2Found == true)
