@@ -12,7 +12,8 @@ namespace WiimoteLib
 
         public event EventHandler<WiimoteChangedEventArgs> WiimoteChanged;
 
-        private readonly WiimoteState state = new WiimoteState();
+        // Lying flat at rest, the remote feels only gravity: 1 g along Z.
+        private readonly WiimoteState state = new WiimoteState { AccelState = new AccelState { Z = 1f } };
         private Timer reportTimer;
 
         public void Connect()
