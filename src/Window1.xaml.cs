@@ -72,7 +72,7 @@ namespace WiiMoteTestingApplication
                 private void wm_OnWiimoteChanged(object sender, WiimoteChangedEventArgs args)
                 {
                     // The handler copies the state into fields under the mutex. The rendering
-                    // handler reads those fields to update the controls.
+                    // handler reads those fields under the same mutex to update the controls.
                     m.WaitOne();
                     WiimoteState ws = args.WiimoteState;
                     Sensor1Found = ws.IRState.Found1;
@@ -111,8 +111,10 @@ namespace WiiMoteTestingApplication
                 {
                     // Point visibility and positions are set before the accelerometer, button and
                     // battery display.
+                    m.WaitOne();
                     movePoints();
                     displayWiiData();
+                    m.ReleaseMutex();
                 }
             #endregion
             
