@@ -186,11 +186,11 @@ namespace WiiMoteTestingApplication
                     // Each size unit becomes 12 pixels of diameter. Integer division halves it for
                     // the corner radius, so size 3 gives a 36 pixel circle with radius 18. Size 0
                     // collapses the circle to nothing.
-                    int subtract1 = LED1_Size * 12;
-                    Double halfwayPollution1 = Convert.ToDouble(subtract1 / 2);
-                    Point1Circle.Width = Convert.ToDouble(subtract1);
-                    Point1Circle.Height = Convert.ToDouble(subtract1);
-                    Point1Circle.CornerRadius = new CornerRadius(halfwayPollution1);
+                    int diameter1 = LED1_Size * 12;
+                    Double radius1 = Convert.ToDouble(diameter1 / 2);
+                    Point1Circle.Width = Convert.ToDouble(diameter1);
+                    Point1Circle.Height = Convert.ToDouble(diameter1);
+                    Point1Circle.CornerRadius = new CornerRadius(radius1);
 
                     Point2X_Text.Text = Convert.ToString(point2.X) + ", ";
                     Point2Y_Text.Text = Convert.ToString(point2.Y);
@@ -199,11 +199,11 @@ namespace WiiMoteTestingApplication
                     VisiblePoint2.SetValue(Canvas.TopProperty, placePoint2.Y);
                     // This uses the same 12 pixel per unit scaling as the first point, so size 5
                     // gives a 60 pixel circle with radius 30.
-                    int subtract2 = LED2_Size * 12;
-                    Double halfwayPollution2 = Convert.ToDouble(subtract2 / 2);
-                    Point2Circle.Width = Convert.ToDouble(subtract2);
-                    Point2Circle.Height = Convert.ToDouble(subtract2);
-                    Point2Circle.CornerRadius = new CornerRadius(halfwayPollution2);
+                    int diameter2 = LED2_Size * 12;
+                    Double radius2 = Convert.ToDouble(diameter2 / 2);
+                    Point2Circle.Width = Convert.ToDouble(diameter2);
+                    Point2Circle.Height = Convert.ToDouble(diameter2);
+                    Point2Circle.CornerRadius = new CornerRadius(radius2);
 
                     MidX_Text.Text = Convert.ToString(midPoint.X) + ", ";
                     MidY_Text.Text = Convert.ToString(midPoint.Y);
