@@ -77,12 +77,12 @@ namespace WiiMoteTestingApplication
                     WiimoteState ws = args.WiimoteState;
                     Sensor1Found = ws.IRState.Found1;
                     Sensor2Found = ws.IRState.Found2;
-                    point1.X = Convert.ToDouble(ws.IRState.RawX1);
-                    point1.Y = Convert.ToDouble(ws.IRState.RawY1);
-                    point2.X = Convert.ToDouble(ws.IRState.RawX2);
-                    point2.Y = Convert.ToDouble(ws.IRState.RawY2);
-                    midPoint.X = Convert.ToDouble(ws.IRState.RawMidX);
-                    midPoint.Y = Convert.ToDouble(ws.IRState.RawMidY);
+                    point1.X = ws.IRState.RawX1;
+                    point1.Y = ws.IRState.RawY1;
+                    point2.X = ws.IRState.RawX2;
+                    point2.Y = ws.IRState.RawY2;
+                    midPoint.X = ws.IRState.RawMidX;
+                    midPoint.Y = ws.IRState.RawMidY;
                     AccelX = ws.AccelState.X;
                     AccelY = ws.AccelState.Y;
                     AccelZ = ws.AccelState.Z;
@@ -121,13 +121,11 @@ namespace WiiMoteTestingApplication
             #region DataHandlingStuff
                 public Point ConvertForScreen(Point targetPoint, double targetWidth, double targetHeight)
                 {
-                    double x = Convert.ToDouble(targetPoint.X);
-                    double y = Convert.ToDouble(targetPoint.Y);
                     // Raw IR coordinates run from 0 to 1023 across and 0 to 767 down, so they are
                     // scaled to the canvas size. On a 600 x 400 canvas, raw (1023, 767) lands at
                     // (600, 400) and raw (0, 0) stays at (0, 0).
-                    double newX = x * targetWidth / 1023.0;
-                    double newY = y * targetHeight / 767.0;
+                    double newX = targetPoint.X * targetWidth / 1023.0;
+                    double newY = targetPoint.Y * targetHeight / 767.0;
                     
                     if (IsMultiPointMode == true)
                     {
@@ -137,8 +135,7 @@ namespace WiiMoteTestingApplication
                         newY = targetHeight - newY;
                     }
                     
-                    Point newPoint = new Point(newX, newY);
-                    return newPoint;
+                    return new Point(newX, newY);
                 }
                 
                 private void movePoints()
@@ -187,9 +184,9 @@ namespace WiiMoteTestingApplication
                     // the corner radius, so size 3 gives a 36 pixel circle with radius 18. Size 0
                     // collapses the circle to nothing.
                     int diameter1 = LED1_Size * 12;
-                    Double radius1 = Convert.ToDouble(diameter1 / 2);
-                    Point1Circle.Width = Convert.ToDouble(diameter1);
-                    Point1Circle.Height = Convert.ToDouble(diameter1);
+                    Double radius1 = diameter1 / 2;
+                    Point1Circle.Width = diameter1;
+                    Point1Circle.Height = diameter1;
                     Point1Circle.CornerRadius = new CornerRadius(radius1);
 
                     Point2X_Text.Text = Convert.ToString(point2.X) + ", ";
@@ -200,9 +197,9 @@ namespace WiiMoteTestingApplication
                     // This uses the same 12 pixel per unit scaling as the first point, so size 5
                     // gives a 60 pixel circle with radius 30.
                     int diameter2 = LED2_Size * 12;
-                    Double radius2 = Convert.ToDouble(diameter2 / 2);
-                    Point2Circle.Width = Convert.ToDouble(diameter2);
-                    Point2Circle.Height = Convert.ToDouble(diameter2);
+                    Double radius2 = diameter2 / 2;
+                    Point2Circle.Width = diameter2;
+                    Point2Circle.Height = diameter2;
                     Point2Circle.CornerRadius = new CornerRadius(radius2);
 
                     MidX_Text.Text = Convert.ToString(midPoint.X) + ", ";
